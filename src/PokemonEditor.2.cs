@@ -459,6 +459,8 @@ namespace Pokesav_Advance
             PID = Main.PIDGen;
 
             button_PID.Text = Convert.ToString(PID);
+            // The nature may have changed with the PID.
+            CalculateStats();
         }
 
         private void comboBox_Pokemon_SelectedIndexChanged(object sender, EventArgs e)

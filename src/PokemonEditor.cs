@@ -9,10 +9,16 @@ namespace Pokesav_Advance
 	public partial class PokemonEditor : System.Windows.Forms.Form
 	{
 		private uint PPUps, LevelMet_Hometown_Ball_OTGender, IVs_Egg_Ability, ReadLetter, Ribbons;
+		private uint PID, TID, SID, Pokemon;
 		/// <summary>
 		/// Static, so the last names read or entered are shared by every instance of this form.
 		/// </summary>
 		public static string NicknameStr, NameStr;
+		public static byte[] Nickname_ = new byte[10];
+		/// <summary>
+		/// True while the Name dialog edits the nickname, false while it edits the OT name.
+		/// </summary>
+		public static bool nick;
 		/// <summary>
 		/// While false, CalculateStats does nothing and a level change does not rewrite experience.
 		/// It starts false, so nothing is computed until CalculateHiddenPower first sets it.
@@ -592,6 +598,7 @@ namespace Pokesav_Advance
 				this.DoWork = false;
 				this.numericUpDown_Level.Value = PKM.ExpToLvl((uint)this.numericUpDown_Experience.Value, Main.ExperienceGroup[this.comboBox_Pokemon.SelectedIndex]);
 				this.DoWork = true;
+				this.CalculateStats();
 			}
 			else
 			{
