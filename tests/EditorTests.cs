@@ -17,7 +17,7 @@ namespace SaveEditor.Tests
         {
             using (PokemonEditor editor = Editor(Hex(Pikachu)))
             {
-                Assert.Equal("305419896", Get<Button>(editor, "button_PID").Text);
+                Assert.Equal("305420221", Get<Button>(editor, "button_PID").Text);
                 Assert.Equal("PIKACHU", Get<Button>(editor, "button_Nickname").Text);
                 Assert.Equal("ASH", Get<Button>(editor, "button_Name").Text);
                 Assert.Equal(new decimal[] { 12345, 54321, 1000, 10, 0, 1, 2, 3, 70, 30, 48, 42, 48, 10, 20, 30, 40, 50, 60, 1, 2, 3, 4, 5, 6, 0, 5, 31, 20, 15, 10, 25, 5 }, Numbers.Select(n => Value(editor, n)));
@@ -226,7 +226,7 @@ namespace SaveEditor.Tests
                 Click(editor, "button_PID_Click");
                 uint pid = uint.Parse(Get<Button>(editor, "button_PID").Text);
                 Assert.Equal(3u, pid % 25);
-                Assert.NotEqual(0x12345678u, pid);
+                Assert.NotEqual(0x123457BDu, pid);
                 // Adamant: Atk raised, SpA lowered.
                 Assert.Equal(new decimal[] { 19, 13, 16, 15 }, new[] { "Atk", "Def", "SpA", "SpD" }.Select(s => Value(editor, s)));
             }

@@ -14,14 +14,14 @@ namespace SaveEditor.Tests
     static class Helpers
     {
         /// <summary>
-        /// A Pikachu, decrypted: PID 0x12345678 (nature 21, Gentle), TID 12345, SID 54321,
+        /// A Pikachu, decrypted: PID 0x123457BD (nature 21, Gentle), TID 12345, SID 54321,
         /// nickname PIKACHU, English, OT ASH, 1000 experience (level 10), PP ups 0, 1, 2, 3,
         /// friendship 70, THUNDERSHOCK, GROWL, TAIL WHIP, QUICK ATTACK with their full PP, EVs
         /// 10 to 60, contest 1 to 6, met at ROUTE 101 at level 5 in Emerald in a Poke Ball by a
         /// female OT, IVs HP 31, Atk 20, Def 15, Spe 10, SpA 25, SpD 5, fateful encounter; checksum
         /// 0xAC53.
         /// </summary>
-        public const string Pikachu = "78563412393031D4CAC3C5BBBDC2CFFFFFFF0202BBCDC2FFFFFFFF0053AC000019000000E8030000E446000054002D00270062001E302A300A141E28323C010203040506001085A19F3E950B00000080";
+        public const string Pikachu = "BD573412393031D4CAC3C5BBBDC2CFFFFFFF0202BBCDC2FFFFFFFF0053AC000019000000E8030000E446000054002D00270062001E302A300A141E28323C010203040506001085A19F3E950B00000080";
 
         public static byte[] Hex(string hex)
         {

@@ -11,23 +11,23 @@ namespace SaveEditor.Tests
     public class MainTests
     {
         /// <summary>
-        /// Helpers.Pikachu as the games store it (PID % 24 = 8, AEGM), worked out by a script
+        /// Helpers.Pikachu as the games store it (PID % 24 = 13, EGMA), worked out by a script
         /// outside the program, and the same record with friendship 100.
         /// </summary>
-        private const string Encrypted = "78563412393031D4CAC3C5BBBDC2CFFFFFFF0202BBCDC2FFFFFFFF0053AC0000586605C6A96505C6A52005C6156628C6666667C65F562FF64B721BEE735A04C4426200C041768067DE5890CD41660546";
-        private const string Friendship100 = "78563412393031D4CAC3C5BBBDC2CFFFFFFF0202BBCDC2FFFFFFFF0053CA0000586605C6A96505C6A50205C6156628C6666667C65F562FF64B721BEE735A04C4426200C041768067DE5890CD41660546";
+        private const string Encrypted = "BD573412393031D4CAC3C5BBBDC2CFFFFFFF0202BBCDC2FFFFFFFF0053AC00008E731BEEB65B04C4876300C09D6705C66C6405C6602105C6847780671B5990CD84670546D06728C6A36767C69A572FF6";
+        private const string Friendship100 = "BD573412393031D4CAC3C5BBBDC2CFFFFFFF0202BBCDC2FFFFFFFF0053CA00008E731BEEB65B04C4876300C09D6705C66C6405C6600305C6847780671B5990CD84670546D06728C6A36767C69A572FF6";
 
         // Box 2, slot 3: PC offset 4 + 32 * 80, within section 5.
         private const int Record = 4 + 32 * 80;
 
         /// <summary>
         /// A save whose slot B (save index 6, sections rotated by 7) holds the Pikachu in box 2,
-        /// slot 3, and whose older slot A (index 5) holds an empty PC.
+        /// slot 3, and whose slot A (index 5 unless given) holds an empty PC.
         /// </summary>
-        private static byte[] BuildSave()
+        private static byte[] BuildSave(uint indexA = 5)
         {
             byte[] file = new byte[0x20000];
-            foreach (var (slot, index, rotation) in new[] { (0, 5u, 3), (0xE000, 6u, 7) })
+            foreach (var (slot, index, rotation) in new[] { (0, indexA, 3), (0xE000, 6u, 7) })
             {
                 for (int i = 0; i < 14; i++)
                 {
@@ -80,6 +80,11 @@ namespace SaveEditor.Tests
                 Main.Block_00.Position = 0;
                 Assert.Equal(0xCC, Main.Block_00.ReadByte());
                 Assert.Equal(0x1000, Main.Block_00.Length);
+            }
+            using (Main main = Open(BuildSave(7), Path.GetTempFileName()))
+            {
+                Get<NumericUpDown>(main, "numericUpDown_Box").Value = 2;
+                Assert.Equal("3: ??????????", Get<ListBox>(main, "listBox_Slots").Items[2]);
             }
         }
 
@@ -138,13 +143,16 @@ namespace SaveEditor.Tests
         }
 
         [Fact]
-        public void A_file_too_short_is_refused()
+        public void A_file_too_short_or_without_a_valid_slot_is_refused()
         {
-            WhenShown<Form>(box => box.Close());
-            using (Main main = Open(BuildSave().Take(0x1BFFF).ToArray(), Path.GetTempFileName()))
+            foreach (byte[] file in new[] { BuildSave().Take(0x1BFFF).ToArray(), new byte[0x20000] })
             {
-                Assert.Empty(Get<ListBox>(main, "listBox_Slots").Items);
-                Assert.False(Get<Button>(main, "button_Edit").Enabled);
+                WhenShown<Form>(box => box.Close());
+                using (Main main = Open(file, Path.GetTempFileName()))
+                {
+                    Assert.Empty(Get<ListBox>(main, "listBox_Slots").Items);
+                    Assert.False(Get<Button>(main, "button_Edit").Enabled);
+                }
             }
         }
     }
