@@ -191,8 +191,9 @@ namespace Pokesav_Advance
             PKM = new MemoryStream((byte[])plain.Clone());
             new PokemonEditor().ShowDialog();
             // The editor writes the record only on OK; unchanged bytes leave the slot as it was.
-            if (!PKM.ToArray().SequenceEqual(plain))
-                Encrypt(PKM.ToArray(), o);
+            byte[] edited = PKM.ToArray();
+            if (!edited.SequenceEqual(plain))
+                Encrypt(edited, o);
             ListSlots();
         }
 
