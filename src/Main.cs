@@ -189,7 +189,8 @@ namespace Pokesav_Advance
             int o = Offset(listBox_Slots.SelectedIndex);
             byte[] plain = Decrypt(o);
             PKM = new MemoryStream((byte[])plain.Clone());
-            new PokemonEditor().ShowDialog();
+            using (PokemonEditor editor = new PokemonEditor())
+                editor.ShowDialog();
             // The editor writes the record only on OK; unchanged bytes leave the slot as it was.
             byte[] edited = PKM.ToArray();
             if (!edited.SequenceEqual(plain))

@@ -455,6 +455,7 @@ namespace Pokesav_Advance
             Form PIDGen = new PID_Gen();
 
             PIDGen.ShowDialog();
+            PIDGen.Dispose();
 
             PID = Main.PIDGen;
 

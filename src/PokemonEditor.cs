@@ -371,6 +371,7 @@ namespace Pokesav_Advance
 			// The text is rebuilt from Main.Name_ after the dialog closes, so whatever the dialog
 			// left there is what shows.
 			Name.ShowDialog();
+			Name.Dispose();
 
 			NameStr = "";
 			for (int a = 0; a < 7; a++)
@@ -394,6 +395,7 @@ namespace Pokesav_Advance
 			nick = true;
 			Form Name = new Name();
 			Name.ShowDialog();
+			Name.Dispose();
 			nick = false;
 			NicknameStr = "";
 			for (int a = 0; a < 10; a++)
