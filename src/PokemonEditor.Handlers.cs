@@ -13,18 +13,19 @@ namespace Pokesav_Advance
         {
             if (DoWork)
             {
-                bool ShinySpe = false;
+                bool NatureLowersSpeed = false;
 
-                // The Speed IV drops from 30/31 to 2/3 only when PID % 25 is 2, 7, 17 or 22. The
-                // low two bits stay the same (30 and 2 both end in 10, 31 and 3 both end in 11),
-                // so the hidden power outcome does not change.
+                // The Speed IV drops from 30/31 to 2/3 only when the nature (PID % 25) is 2, 7, 17
+                // or 22, the natures that lower Speed. The low two bits stay the same (30 and 2
+                // both end in 10, 31 and 3 both end in 11), so the hidden power outcome does not
+                // change.
                 switch (PID % 25)
                 {
                     case 2:
                     case 7:
                     case 17:
                     case 22:
-                        ShinySpe = true;
+                        NatureLowersSpeed = true;
                         break;
                 }
 
@@ -39,7 +40,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 2; }
                         else { numericUpDown_SpeIV.Value = 30; }
                         break;
@@ -50,7 +51,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 30;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -61,7 +62,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 30;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -72,7 +73,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -83,7 +84,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 30;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 2; }
                         else { numericUpDown_SpeIV.Value = 30; }
                         break;
@@ -94,7 +95,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 30;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -105,7 +106,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -116,7 +117,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 30;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -127,7 +128,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 2; }
                         else { numericUpDown_SpeIV.Value = 30; }
                         break;
@@ -138,7 +139,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 30;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -149,7 +150,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -160,7 +161,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 30;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -171,7 +172,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 2; }
                         else { numericUpDown_SpeIV.Value = 30; }
                         break;
@@ -182,7 +183,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 30;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -193,7 +194,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
@@ -204,7 +205,7 @@ namespace Pokesav_Advance
                         numericUpDown_DefIV.Value = 31;
                         numericUpDown_SpAIV.Value = 31;
                         numericUpDown_SpDIV.Value = 31;
-                        if (ShinySpe == true)
+                        if (NatureLowersSpeed == true)
                         { numericUpDown_SpeIV.Value = 3; }
                         else { numericUpDown_SpeIV.Value = 31; }
                         break;
