@@ -476,13 +476,13 @@ namespace Pokesav_Advance
             //Set up abilities
 
             comboBox_Ability.Items.Clear();
-            comboBox_Ability.Items.Add(Main.AbilityList[(int)Main.Ability1List[Pokemon]]);
+            comboBox_Ability.Items.Add(Main.AbilityList[Main.Ability1List[Pokemon]]);
             // A zero second ability means the species has only one, so the box is locked to index
             // 0.
             if (Main.Ability2List[Pokemon] != 0)
             {
                 comboBox_Ability.Enabled = true;
-                comboBox_Ability.Items.Add(Main.AbilityList[(int)Main.Ability2List[Pokemon]]);
+                comboBox_Ability.Items.Add(Main.AbilityList[Main.Ability2List[Pokemon]]);
                 // The selected ability follows bit 31 of IVs_Egg_Ability, the same bit that
                 // button_OK_Click sets when the second ability is chosen.
                 comboBox_Ability.SelectedIndex = (int)((IVs_Egg_Ability & 0x80000000u) >> 31);

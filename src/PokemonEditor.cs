@@ -208,7 +208,7 @@ namespace Pokesav_Advance
 
 			// The language byte is followed by one byte that is read and dropped. This keeps the
 			// 7-byte trainer name at offsets 20 to 26.
-			this.comboBox_Language.SelectedIndex = (int)Main.PKM.ReadByte();
+			this.comboBox_Language.SelectedIndex = Main.PKM.ReadByte();
 			Main.PKM.ReadByte();
 
 			for (int a = 0; a < 7; a++)
@@ -251,10 +251,10 @@ namespace Pokesav_Advance
 
 			Main.PKM.ReadByte();
 			Main.PKM.ReadByte();
-			this.comboBox_Move1.SelectedIndex = (int)(Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8));
-			this.comboBox_Move2.SelectedIndex = (int)(Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8));
-			this.comboBox_Move3.SelectedIndex = (int)(Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8));
-			this.comboBox_Move4.SelectedIndex = (int)(Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8));
+			this.comboBox_Move1.SelectedIndex = Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8);
+			this.comboBox_Move2.SelectedIndex = Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8);
+			this.comboBox_Move3.SelectedIndex = Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8);
+			this.comboBox_Move4.SelectedIndex = Main.PKM.ReadByte() + (Main.PKM.ReadByte() << 8);
 			Main.PKM.ReadByte();
 			Main.PKM.ReadByte();
 			Main.PKM.ReadByte();
@@ -335,7 +335,7 @@ namespace Pokesav_Advance
 			NameStr = "";
 			for (int a = 0; a < 7; a++)
 			{
-				ReadLetter = (uint)Convert.ToUInt32(Main.Block_00.ReadByte());
+				ReadLetter = Convert.ToUInt32(Main.Block_00.ReadByte());
 				if (ReadLetter != 255)
 				{
 					NameStr += Main.CharTable[ReadLetter];
